@@ -11,6 +11,14 @@ internal sealed class NamedPipeDataProvider
     /// Логгирование работы
     /// </summary>
     static readonly ILog log = LogManager.GetLogger(typeof(NamedPipeDataProvider));
+
+    /// <summary>
+    /// Коды интервалов, запрашиваемых у QUIK
+    /// </summary>
+    public const string INTERVAL_TICK = "T";
+    public const string INTERVAL_ONE_MINUTE = "M";
+    public const string INTERVAL_ONE_WEEK = "W";
+    public const string INTERVAL_ONE_MONTH = "MN";
     Random _rnd;
 
     private static readonly NamedPipeDataProvider _instance = new NamedPipeDataProvider();
