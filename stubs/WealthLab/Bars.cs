@@ -14,30 +14,21 @@ namespace WealthLab
     /// </summary>
     public struct BarDataScale
     {
-        public BarDataScale(BarScale scale, int barInterval)
+        public BarDataScale(BarScale scale, int barInterval) : this()
         {
-            m_scale = scale;
-            m_barInterval = barInterval;
+            Scale = scale;
+            BarInterval = barInterval;
         }
 
-        public BarScale Scale
-        {
-            get { return m_scale; }
-            set { m_scale = value; }
-        }
-
-        public int BarInterval
-        {
-            get { return m_barInterval; }
-            set { m_barInterval = value; }
-        }
+        public BarScale Scale { get; set; }
+        public int BarInterval { get; set; }
 
         /// <summary>
         /// True for tick and minute bars.
         /// </summary>
         public bool IsIntraday
         {
-            get { return m_scale == BarScale.Tick || m_scale == BarScale.Minute; }
+            get { return Scale == BarScale.Tick || Scale == BarScale.Minute; }
         }
 
         /// <summary>
@@ -45,11 +36,8 @@ namespace WealthLab
         /// </summary>
         public override string ToString()
         {
-            return IsIntraday ? m_scale + " " + m_barInterval : m_scale.ToString();
+            return IsIntraday ? Scale + " " + BarInterval : Scale.ToString();
         }
-
-        private BarScale m_scale;
-        private int m_barInterval;
     }
 
     /// <summary>
