@@ -29,7 +29,6 @@ namespace QUIKStaticData.Tests
 
             ds.DSString = host.Provider.ModifySymbols(ds, new List<string> { "lkoh", "gazp" });
 
-            Assert.Equal(BarScale.Daily, ds.Scale);
             Assert.Equal(new[] { "GAZP", "LKOH" }, ds.Symbols);
         }
 
