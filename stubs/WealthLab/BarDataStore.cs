@@ -33,8 +33,8 @@ namespace WealthLab
             for (int i = 1; i < lines.Length; i++)
             {
                 string[] fields = lines[i].Split(',');
-                bars.Add(ParseDate(fields[0]), ParseValue(fields[1]), ParseValue(fields[2]), ParseValue(fields[3]),
-                    ParseValue(fields[4]), ParseValue(fields[5]));
+                bars.Add(DateTime.ParseExact(fields[0], DateFormat, CultureInfo.InvariantCulture), ParseValue(fields[1]),
+                    ParseValue(fields[2]), ParseValue(fields[3]), ParseValue(fields[4]), ParseValue(fields[5]));
             }
         }
 
@@ -59,8 +59,9 @@ namespace WealthLab
         {
             if (!ContainsSymbol(symbol, scale, barInterval))
                 return DateTime.MinValue;
-            string[] lines = File.ReadAllLines(FilePath(symbol, scale, barInterval));
-            return lines.Length > 1 ? ParseDate(lines[lines.Length - 1].Split(',')[0]) : DateTime.MinValue;
+            Bars bars = new Bars(symbol, scale, barInterval);
+            LoadBarsObject(bars);
+            return bars.Count > 0 ? bars.Date[bars.Count - 1] : DateTime.MinValue;
         }
 
         /// <summary>
@@ -112,11 +113,6 @@ namespace WealthLab
         private string FilePath(string symbol, BarScale scale, int barInterval)
         {
             return Path.Combine(m_dataHost.DataFolder, scale + "-" + barInterval, symbol + FileExtension);
-        }
-
-        private static DateTime ParseDate(string text)
-        {
-            return DateTime.ParseExact(text, DateFormat, CultureInfo.InvariantCulture);
         }
 
         private static double ParseValue(string text)
