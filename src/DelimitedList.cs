@@ -65,7 +65,7 @@ internal sealed class DelimitedList
     {
         if (s != null)
         {
-            string[] temp = s.Split(new char[]{',', '\n', '\r'});
+            string[] temp = s.Split(new char[]{Separator, '\n', '\r'});
             foreach (string st in temp)
                 AddItem(st.Trim(new char[]{'\n', '\r'}));
         }

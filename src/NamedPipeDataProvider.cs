@@ -118,7 +118,7 @@ internal sealed class NamedPipeDataProvider
                     case 8: //ProtocolDataBlock.kExportData
                         BarMessage barData = ReadBar(pipeClient);
 
-                        if (barScaleRead.IsIntraday) 
+                        if (barScaleRead.Scale == WealthLab.BarScale.Minute)
                             barData.Time = barData.Time.AddMinutes(barScaleRead.BarInterval);
 
                         if (updateBars)
@@ -419,7 +419,9 @@ internal sealed class NamedPipeDataProvider
         int readed = 0;
         try
         {
-            readed = pipeClient.Read(bRequest, 0, nCount);
+            int read;
+            while (readed < nCount && (read = pipeClient.Read(bRequest, readed, nCount - readed)) > 0)
+                readed += read;
         }
         finally
         {

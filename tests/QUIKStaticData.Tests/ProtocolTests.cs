@@ -82,7 +82,19 @@ namespace QUIKStaticData.Tests
         }
 
         [Fact]
-        public void LoadBarsSkipsPauseAndNoDataAndMovesIntradayTimesByInterval()
+        public void LoadBarsReadsMessagesThatArriveInPieces()
+        {
+            byte[] bytes = Bytes(w => { Header(w, -1); Bar(w, Today.AddDays(-2), 3); Bar(w, Today.AddDays(-1), 4); End(w); });
+            int insideFirstOpen = Bytes(w => Header(w, -1)).Length + 14;
+
+            Terminal.ServeRawInTwoWrites("@QuoteDs#PRPC#M#D#Data", bytes, insideFirstOpen);
+            Bars bars = NamedPipeDataProvider.GetInstance().LoadBars(Daily, "PRPC", "M", false);
+
+            Assert.Equal(new[] { 3.0, 4.0 }, bars.Close);
+        }
+
+        [Fact]
+        public void LoadBarsSkipsPauseAndNoDataAndMovesMinuteTimesByIntervalButNotTicks()
         {
             DateTime start = new DateTime(2024, 1, 9, 10, 0, 0, DateTimeKind.Utc);
             Bars bars = Load("PRPN", new BarDataScale(BarScale.Minute, 5), "M5", "M5", false, Bytes(w =>
@@ -97,6 +109,10 @@ namespace QUIKStaticData.Tests
 
             Assert.Equal(BarScale.Minute, bars.Scale);
             Assert.Equal(new[] { start.AddMinutes(5), start.AddMinutes(10) }, bars.Date);
+
+            Bars ticks = Load("PRTK", new BarDataScale(BarScale.Tick, 1), "T", "M", false,
+                Bytes(w => { Header(w, 0); Bar(w, start, 3); End(w); }));
+            Assert.Equal(new[] { start }, ticks.Date);
         }
 
         [Fact]

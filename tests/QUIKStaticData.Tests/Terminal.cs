@@ -30,6 +30,21 @@ namespace QUIKStaticData.Tests
             Start(pipeName, stream => stream.Write(bytes, 0, bytes.Length));
         }
 
+        /// <summary>
+        /// Serves the raw bytes to each connection in two Writes, split at splitAt, with a pause
+        /// between them, so that the reader gets the first part alone.
+        /// </summary>
+        public static void ServeRawInTwoWrites(string pipeName, byte[] bytes, int splitAt)
+        {
+            Start(pipeName, stream =>
+            {
+                stream.Write(bytes, 0, splitAt);
+                stream.Flush();
+                Thread.Sleep(300);
+                stream.Write(bytes, splitAt, bytes.Length - splitAt);
+            });
+        }
+
         private static void Start(string pipeName, Action<Stream> write)
         {
             new Thread(() => QuoteServer.Serve(pipeName, write)) { IsBackground = true }.Start();

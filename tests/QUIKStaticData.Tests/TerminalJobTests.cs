@@ -80,7 +80,7 @@ namespace QUIKStaticData.Tests
         }
 
         [Fact]
-        public void UpdateProviderUpdatesEveryScaleAndDeletesNonDataSourceSymbols()
+        public void UpdateProviderUpdatesEveryScaleAfterEarlierCancelAndDeletesNonDataSourceSymbols()
         {
             Terminal.Serve("@QuoteDs#UPRD#M#D#Data", -1, "Provider daily", NewBars);
             Terminal.Serve("@QuoteDs#UPRM#M5#M5#Data", 5, "Provider minute", "2024-01-09 10:00:00,10,12,9,11,100");
@@ -89,6 +89,8 @@ namespace QUIKStaticData.Tests
             Store("UPRD", BarScale.Daily, 1, new DateTime(2024, 1, 8));
             Store("UPRX", BarScale.Daily, 1, new DateTime(2024, 1, 8));
             Store("UPRM", BarScale.Minute, 5, new DateTime(2024, 1, 8, 10, 0, 0));
+            // A cancel of an earlier run does not stop this one.
+            host.Provider.CancelUpdate();
 
             host.Provider.UpdateProvider(host, new List<DataSource> { daily, minute }, false, true);
 

@@ -463,6 +463,8 @@ namespace MileVio.QUIKStaticData
 		/// </summary>
 		public override void UpdateProvider(IDataUpdateMessage dataUpdateMsg, List<DataSource> dataSources, bool updateNonDSSymbols, bool deleteNonDSSymbols)
 		{
+			// Reset here so a cancel from a previous run does not stop this one.
+			cancelUpdate = false;
 			// Update the symbols of each existing scale/interval
 			foreach (BarDataScale scale in dataStore.GetExistingBarScales())
 			{
