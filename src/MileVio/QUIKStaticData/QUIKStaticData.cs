@@ -640,7 +640,7 @@ namespace MileVio.QUIKStaticData
         public override string FriendlyName
         { get { return "QUIK Static Data Files"; }        }
 
-        public override Bitmap Glyph { get { return Resources2.GetBitmap(); } }
+        public override Bitmap Glyph { get { return Resources.GetBitmap(); } }
 
         public override string URL
         { get { return "http://www.wealth-lab.com"; } }
