@@ -7,7 +7,6 @@ using System.Collections.Generic;
 /// <summary>
 /// Список строк, разделенных запятыми
 /// </summary>
-[System.Reflection.DefaultMemberAttribute("Item")]
 internal sealed class DelimitedList
 {
     public List<string> Items = new List<string>();
@@ -35,9 +34,9 @@ internal sealed class DelimitedList
     /// <summary>
     /// Элемент списка по индексу
     /// </summary>
-    public string GetItem(int index)
+    public string this[int index]
     {
-        return Items[index];
+        get { return Items[index]; }
     }
 
     /// <summary>
