@@ -45,7 +45,7 @@ namespace MileVio.QUIKStaticData
     }
     #endregion
 
-    #region WL5DataSetSettings
+    #region QUIKDataSetSettings
     /// <summary>
     /// Only the symbol list is persisted; it is stored as one comma-delimited string inside the
     /// DataSourceString.
@@ -206,10 +206,10 @@ namespace MileVio.QUIKStaticData
             {
                 // Any parse failure is only logged at Debug level and leaves the symbol list
                 // unchanged, so a corrupt DSString shows as an empty data source.
-                var dsString = (QUIKDataSetSettings)QUIKDataSetSettings.Deserialize(ds.DSString);
+                var dsSettings = (QUIKDataSetSettings)QUIKDataSetSettings.Deserialize(ds.DSString);
 
-                var symbolsStruct = new DelimitedList(dsString.GetSymbols());
-                symbols.AddRange(symbolsStruct.Items);
+                var symbolList = new DelimitedList(dsSettings.GetSymbols());
+                symbols.AddRange(symbolList.Items);
             }
 			catch (Exception e)
 			{
@@ -252,11 +252,11 @@ namespace MileVio.QUIKStaticData
         #region ModifySymbols
         public override string ModifySymbols(DataSource ds, List<string> symbols)
         {
-            var symbolsStruct = new DelimitedList(symbols);
+            var symbolList = new DelimitedList(symbols);
             var dsSettings = (QUIKDataSetSettings)QUIKDataSetSettings.Deserialize(ds.DSString);
             // Upper-casing matches CreateDataSource, so edited lists compare the same way against
             // stored files.
-            dsSettings.SetSymbols(symbolsStruct.ToString().ToUpper());
+            dsSettings.SetSymbols(symbolList.ToString().ToUpper());
 
             return dsSettings.Serialize();
         }
@@ -265,8 +265,7 @@ namespace MileVio.QUIKStaticData
         #region Wizard Pages
         public override UserControl WizardFirstPage()
         {
-            WizardPage x = new WizardPage();
-            return x;
+            return new WizardPage();
         }
 
         public override UserControl WizardNextPage(UserControl currentPage)
@@ -301,7 +300,7 @@ namespace MileVio.QUIKStaticData
             {
                 marketInfo = new MarketInfo();
                 marketInfo.Name = "QUIK Market";
-                marketInfo.TimeZoneName = "Eastern Standard Time";
+                marketInfo.TimeZoneName = timeZoneName;
                 marketInfo.OpenTimeNative = new DateTime(1970, 1, 1, 0, 0, 0);
                 marketInfo.CloseTimeNative = new DateTime(1970, 1, 1, 23, 59, 59);
             }
@@ -451,8 +450,7 @@ namespace MileVio.QUIKStaticData
                 
 				symIndex++;
 				//Display update progress
-				float updateProgress = (symIndex * 100 / ds.Symbols.Count);
-				dataUpdateMsg.ReportUpdateProgress((int)updateProgress);
+				dataUpdateMsg.ReportUpdateProgress(symIndex * 100 / ds.Symbols.Count);
 			}
 		}
 
@@ -560,10 +558,10 @@ namespace MileVio.QUIKStaticData
 				try
 				{
 					Bars bars = new Bars(symb, scale, barInterval);
-					DateTime exDt;
+					DateTime lastUpdated;
 
 					// Last updated date for the symbol				
-					exDt = dataStore.SymbolLastUpdated(symb, scale, barInterval);
+					lastUpdated = dataStore.SymbolLastUpdated(symb, scale, barInterval);
 
 					BarDataScale barScale = new BarDataScale(scale, barInterval);
                     string requestInterval = AdjustedBarInterval(barScale);
@@ -575,7 +573,7 @@ namespace MileVio.QUIKStaticData
                     {
                         // When no new data is found, the empty Bars built above is passed on, not
                         // the stored history.
-                        bars = NamedPipeDataProvider.GetInstance().LoadBarsInRange(barScale, symb, requestInterval, exDt, DateTime.Now, false);
+                        bars = NamedPipeDataProvider.GetInstance().LoadBarsInRange(barScale, symb, requestInterval, lastUpdated, DateTime.Now, false);
                     }
 
                     // The current time is logged when no bars came back.
