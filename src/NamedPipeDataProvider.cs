@@ -228,8 +228,7 @@ internal sealed class NamedPipeDataProvider
             switch (barScale.Scale)
             {
                 case WealthLab.BarScale.Daily:
-                    System.DateTime dDatePart = dCurTime.Date;
-                    if (dDatePart.Date == System.DateTime.Now.Date)
+                    if (dCurTime.Date == System.DateTime.Now.Date)
                     {
                         return true;
                     }
@@ -364,18 +363,18 @@ internal sealed class NamedPipeDataProvider
 
     private string ReadSecurityName(NamedPipeClientStream pipeClient)
     {
-        byte[] bProtocol1;
-        bool bCodeLengthType = ReadBytes(pipeClient, sizeof(short), out bProtocol1);
-        if (!bCodeLengthType || BitConverter.ToInt16(bProtocol1, 0) != 2)
+        byte[] bProtocol;
+        bool bCodeLengthType = ReadBytes(pipeClient, sizeof(short), out bProtocol);
+        if (!bCodeLengthType || BitConverter.ToInt16(bProtocol, 0) != 2)
         {
             throw new SecurityNameException(1003, "SecurityCodeProtocol type not kCodeLength");
         }
 
         short nCodeLength = 0;
-        bool bCodeLengthRead = ReadBytes(pipeClient, sizeof(short), out bProtocol1);
+        bool bCodeLengthRead = ReadBytes(pipeClient, sizeof(short), out bProtocol);
         if (bCodeLengthRead)
         {
-            nCodeLength = BitConverter.ToInt16(bProtocol1, 0);
+            nCodeLength = BitConverter.ToInt16(bProtocol, 0);
         }
         else
         {
@@ -383,10 +382,10 @@ internal sealed class NamedPipeDataProvider
         }
 
         string sSymbol = null;
-        bool bSymbolRead = ReadBytes(pipeClient, nCodeLength, out bProtocol1);
+        bool bSymbolRead = ReadBytes(pipeClient, nCodeLength, out bProtocol);
         if (bSymbolRead)
         {
-            sSymbol = System.Text.Encoding.Default.GetString(bProtocol1);
+            sSymbol = System.Text.Encoding.Default.GetString(bProtocol);
         }
         else // Got invalid response
         {
